@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ObjectCount {
+	public string name;
+	public int count;
+}
