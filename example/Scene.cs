@@ -164,8 +164,9 @@ public static class Scene {
     foundAudio.groupGlobal = global.transform;
     foundAudio.found = new AudioClip[] { Clip("found") };
     foundAudio.foundFinal = Clip("found-final");
-    ParticleSystem listParticle = Particle("ListObjectParticle", null, 0f, 0f, false);
+    ParticleSystem listParticle = Particle("ListObjectParticle", null, 0f, 0f, true);
     listParticle.gameObject.tag = "FoundParticle";
+    Engine.Prefab(listParticle.gameObject);
 
     // Sound.
     GameObject music = Make("MusicSource", null, 0f, 0f, 0f, true);
@@ -210,7 +211,11 @@ public static class Scene {
     tk2dTextMesh timerShadow = Text("TimerShadow", timer.transform, 0.02f, -0.02f, "");
     timerShadow.color = Color.black;
     GameObject mistake = Make("Mistake", game, 0f, 0f, 0f, false);
-    mistake.AddComponent<MistakeScript>().mistakePrefab = Sprite("MistakeMark", game, 0f, 0f, "mistake").transform;
+    GameObject mistakeMark = Sprite("MistakeMark", null, 0f, 0f, "mistake").gameObject;
+    mistakeMark.layer = GuiLayer;
+    mistakeMark.active = true;
+    Engine.Prefab(mistakeMark);
+    mistake.AddComponent<MistakeScript>().mistakePrefab = mistakeMark.transform;
     gameScript.buttonZoom = Anchor(Button("Zoom", game, 0f, 0f, "Zoom", main.gameObject, "Zoom"), ScreenAnchorScript.Anchor.LowerLeft, 1.2f, 0.4f);
     gameScript.buttonHint = Anchor(Button("Hint", game, 0f, 0f, "Hint", null, "Hint"), ScreenAnchorScript.Anchor.LowerLeft, 3.4f, 0.4f);
     gameScript.buttonBack = Anchor(Button("Back", game, 0f, 0f, "Back", null, "QuitGame"), ScreenAnchorScript.Anchor.LowerRight, -1.2f, 0.4f);
@@ -289,8 +294,7 @@ public static class Scene {
     string[] lines = { "Patchwork", "A hidden-object game", "Made with Unity and 2D Toolkit", "Thank you for playing!" };
     creditsScript.creditsTextItem = new tk2dTextMesh[4];
     for(int i = 0; i < 4; i++) {
-      // Hide deactivates all items but the last: it sits low enough to slide off the screen.
-      creditsScript.creditsTextItem[i] = Slide(Text("TextCredits" + (i + 1), credits, 0f, i < 3 ? 2f - i * 0.8f : -2f, lines[i]));
+      creditsScript.creditsTextItem[i] = Slide(Text("TextCredits" + (i + 1), credits, 0f, 2f - i * 0.8f, lines[i]));
     }
     creditsScript.puzzleCompletionParticle = Particle("CreditsParticle", credits, 0f, 0f, false).gameObject;
     creditsScript.buttonOK = Anchor(Button("OK", credits, 0f, 0f, "OK"), ScreenAnchorScript.Anchor.LowerRight, -1.2f, 0.4f);
@@ -300,7 +304,7 @@ public static class Scene {
     GroupAchievementsControllerScript achievementsScript = achievements.gameObject.AddComponent<GroupAchievementsControllerScript>();
     achievementsScript.groupGlobal = global.transform;
     achievementsScript.buttonOK = Button("OK", achievements, -1.2f, -2.6f, "OK");
-    achievementsScript.buttonLeaderboard = Button("Leaderboard", achievementsScript.buttonOK.transform, 2.4f, 0f, "Leaderboard", achievements.gameObject);
+    achievementsScript.buttonLeaderboard = Button("Leaderboard", achievements, 1.2f, -2.6f, "Leaderboard");
     achievementsScript.buttonAchievement = new GameObject[2];
     for(int i = 0; i < 2; i++) {
       SaveDataScript.Achievement a = save.achievements[i];
@@ -352,7 +356,9 @@ public static class Scene {
     puzzleScript.board = board.transform;
     puzzleScript.highlightPiece = Mesh("Highlight", board.transform, 0f, 0f, -0.1f, false);
     puzzleScript.highlightPiece.AddComponent<PuzzleGameHighlightScript>();
-    GameObject piece = Mesh("PiecePrefab", board.transform, 0f, 0f, 0f, false);
+    GameObject piece = Mesh("PiecePrefab", null, 0f, 0f, 0f, true);
+    piece.layer = PuzzleLayer;
+    Engine.Prefab(piece);
     PuzzleGamePieceScript pieceScript = piece.AddComponent<PuzzleGamePieceScript>();
     pieceScript.guiCamera = puzzleCamera;
     pieceScript.highlightPiece = puzzleScript.highlightPiece;

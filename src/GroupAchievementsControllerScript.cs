@@ -29,6 +29,7 @@ public class GroupAchievementsControllerScript : MonoBehaviour {
 
     //now show the basic buttons those are on the control link
     buttonOK.SetActiveRecursively(true);
+    buttonLeaderboard.SetActiveRecursively(true);
   }
 
   public IEnumerator Hide() {
@@ -36,6 +37,7 @@ public class GroupAchievementsControllerScript : MonoBehaviour {
     // OK is hidden only if it is active, so Hide can run even if Show never finished.
     if(buttonOK.active) {
       buttonOK.SendMessage("Hide");
+      buttonLeaderboard.SendMessage("Hide");
     }
 
     foreach(GameObject button in buttonAchievement) {

@@ -79,7 +79,7 @@ public class GroupCreditsControllerScript : MonoBehaviour {
     }
 
     //deactivate text
-    for(int i = 0; i < creditsTextItem.Length - 1; i++) {
+    for(int i = 0; i < creditsTextItem.Length; i++) {
       creditsTextItem[i].gameObject.active = false;
     }
     creditsBackground.SetActiveRecursively(false);

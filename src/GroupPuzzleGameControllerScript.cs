@@ -82,7 +82,6 @@ public class GroupPuzzleGameControllerScript : MonoBehaviour {
         Transform piece = Instantiate(piecePrefab, board.position, board.rotation) as Transform;
         piece.parent = board;
         piece.name = "Piece " + x + " " + y;
-        piece.gameObject.SetActiveRecursively(true);
         PuzzleGamePieceScript pieceScript = piece.GetComponent<PuzzleGamePieceScript>();
         pieceScript.highlightPiece = highlightPiece;
         pieceScript.guiCamera = puzzleCamera;

@@ -7,7 +7,6 @@ public class MistakeScript : MonoBehaviour {
 	public IEnumerator ShowMistake(Vector3 position) {
 		position.z = mistakePrefab.position.z;
 		Transform mistake = Instantiate(mistakePrefab, position, mistakePrefab.rotation) as Transform;
-		mistake.gameObject.SetActiveRecursively(true);
 		yield return new WaitForSeconds(1f);
 		Destroy(mistake.gameObject);
 	}

@@ -48,6 +48,13 @@ namespace UnityEngine
 
 		public static IReadOnlyList<GameObject> objects => list;
 
+		// Makes the object (and its children) a prefab: kept out of the scene, never updated or found; Instantiate copies it.
+		public static void Prefab(GameObject g)
+		{
+			list.Remove(g);
+			foreach (Transform t in g.transform.kids) Prefab(t.gameObject);
+		}
+
 		public static void Frame(float deltaTime)
 		{
 			if (building)
