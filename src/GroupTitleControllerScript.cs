@@ -28,7 +28,7 @@ public class GroupTitleControllerScript : MonoBehaviour {
     logoShown = true;
     logo.SetActiveRecursively(true);
     textProgress.SetActiveRecursively(true);
-    saveDataScript.UpdateProgressText(false);
+    saveDataScript.UpdateProgressText(true);
     yield return StartCoroutine(ScaleLogo(true));
   }
 
