@@ -9,7 +9,7 @@ using UnityEngine;
 public static class Program {
   const float FrameTime = 1f / 60f;
   static readonly Dictionary<string, int> Arguments = new Dictionary<string, int> {
-    ["wait"] = 1, ["click"] = 2, ["tap"] = 2, ["drag"] = 4, ["key"] = 2, ["scroll"] = 1, ["show"] = 0
+    ["wait"] = 1, ["click"] = 2, ["dclick"] = 2, ["tap"] = 2, ["drag"] = 4, ["key"] = 2, ["scroll"] = 1, ["show"] = 0
   };
 
   public static void Main() {
@@ -53,6 +53,7 @@ public static class Program {
     switch(a[0]) {
       case "wait": Wait(n[0]); break;
       case "click": Click(new Vector3(n[0], n[1], 0f)); break;
+      case "dclick": Click(new Vector3(n[0], n[1], 0f), 2); break;
       case "tap": Click(Camera.main.WorldToScreenPoint(new Vector3(n[0], n[1], 0f))); break;
       case "drag": Drag(new Vector3(n[0], n[1], 0f), new Vector3(n[2], n[3], 0f)); break;
       case "key": Key(key, n[1]); break;
@@ -71,13 +72,18 @@ public static class Program {
     }
   }
 
-  /// <summary>Mouse down for one frame, up the next, then 0.3 s for ClickInputScript's delayed single click.</summary>
-  public static void Click(Vector3 pixel) {
+  /// <summary>
+  /// Mouse down for one frame, up the next (twice for a double click), then 0.3 s for
+  /// ClickInputScript's delayed single click.
+  /// </summary>
+  public static void Click(Vector3 pixel, int clicks = 1) {
     Input.SetMousePosition(pixel);
-    Input.SetMouseButton(0, true);
-    Frame();
-    Input.SetMouseButton(0, false);
-    Frame();
+    for(int i = 0; i < clicks; i++) {
+      Input.SetMouseButton(0, true);
+      Frame();
+      Input.SetMouseButton(0, false);
+      Frame();
+    }
     Wait(0.3f);
   }
 

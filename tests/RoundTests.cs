@@ -163,12 +163,7 @@ public class RoundTests {
     Play.Do("scroll -10", "wait 1");
     Assert.Equal(3.68f, camera.orthographicSize, 3);
     // A double click (two within 0.15 s) zooms in on the clicked point.
-    Input.SetMousePosition(new Vector3(412f, 284f, 0f));
-    for(int i = 0; i < 4; i++) {
-      Input.SetMouseButton(0, i % 2 == 0);
-      Program.Frame();
-    }
-    Play.Do("wait 1.5");
+    Play.Do("dclick 412 284", "wait 1.5");
     Assert.Equal(768f / 640f, camera.orthographicSize, 3);
     Assert.Equal(3.2f - 100f * unit, camera.transform.position.x, 2);
     Play.Do("press ButtonZoom", "wait 1.5");
