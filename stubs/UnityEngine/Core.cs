@@ -215,7 +215,6 @@ namespace UnityEngine
 			return an || bn ? an && bn : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => o != null;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
@@ -297,7 +296,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -339,7 +337,6 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component => (T)Add(typeof(T), true);
-		public Component AddComponent(Type componentType) => Add(componentType, true);
 
 		public Component GetComponent(Type type)
 		{
@@ -356,7 +353,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { Send(methodName, false, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Send(methodName, true, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, false, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, true, value, options); }
 
 		void Send(string name, bool hasArg, object arg, SendMessageOptions options)
 		{
@@ -380,36 +376,27 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public override string name { get => go.name; set => go.name = value; }
-		public string tag { get => go.tag; set => go.tag = value; }
+		public string tag { set => go.tag = value; }
 		public Renderer renderer => go.renderer;
 		public Camera camera => go.camera;
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
 		public Component GetComponent(string type) => go.GetComponent(type);
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
 	{
-		bool _enabled = true;
-		public bool enabled
-		{
-			get => _enabled;
-			set { _enabled = value; if (this is MonoBehaviour b) Engine.Refresh(b); }
-		}
+		public bool enabled => true;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, live;
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine);
-		public void StopAllCoroutines() { Engine.Stop(c => c.owner == (object)this); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal List<Transform> kids = new List<Transform>();
@@ -445,7 +432,6 @@ namespace UnityEngine
 			set => localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -464,8 +450,5 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z); }
 
 		public Transform Find(string name) => kids.Find(k => k.name == name);
-		public int childCount => kids.Count;
-		public Transform GetChild(int index) => kids[index];
-		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 	}
 }

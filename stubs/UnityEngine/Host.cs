@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time => (float)Engine.time;
 		public static float deltaTime { get; internal set; }
 	}
 
@@ -18,7 +17,7 @@ namespace UnityEngine
 	{
 		static Vector3 mouse;
 		static bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-		static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		static Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition => mouse;
@@ -27,8 +26,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => up[button];
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
-		public static bool GetKey(string name) => GetKey(Key(name));
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
 		static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
@@ -42,7 +39,7 @@ namespace UnityEngine
 		}
 		public static void SetKey(KeyCode key, bool isHeld)
 		{
-			if (keys.Contains(key) != isHeld) (isHeld ? keysDown : keysUp).Add(key);
+			if (isHeld && !keys.Contains(key)) keysDown.Add(key);
 			if (isHeld) keys.Add(key); else keys.Remove(key);
 		}
 		public static void SetAxis(string name, float value) { axes[name] = value; }
@@ -50,7 +47,7 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			Array.Clear(down); Array.Clear(up);
-			keysDown.Clear(); keysUp.Clear(); axes.Clear();
+			keysDown.Clear(); axes.Clear();
 		}
 		internal static void Clear()
 		{
@@ -111,8 +108,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out string s) ? s : defaultValue;
 		public static void SetInt(string key, int value) { prefs[key] = value.ToString(); Save(); }
 		public static void SetString(string key, string value) { prefs[key] = value; Save(); }
-		public static bool HasKey(string key) => prefs.ContainsKey(key);
-		public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
 		public static void Save()
 		{
 			if (path != null) File.WriteAllLines(path, prefs.Select(p => p.Key + "=" + p.Value));
@@ -146,7 +141,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 	}
 
 	public static class Application
@@ -156,9 +150,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static int _seed = Environment.TickCount;
-		static System.Random rng = new System.Random(_seed);
-		public static int seed { get => _seed; set { _seed = value; rng = new System.Random(value); } }
+		static System.Random rng = new System.Random(Environment.TickCount);
+		public static int seed { set { rng = new System.Random(value); } }
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => min + (max - min) * (float)(rng.Next(0x1000001) / (double)0x1000000);
 	}

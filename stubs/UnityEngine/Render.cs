@@ -62,7 +62,6 @@ namespace UnityEngine
 			}
 			if (!(tmin <= tmax && tmin >= 0)) return false;
 			hitInfo.point = ray.GetPoint(tmin);
-			hitInfo.distance = tmin;
 			return true;
 		}
 
@@ -98,30 +97,22 @@ namespace UnityEngine
 	}
 
 	public enum TextureFormat { ARGB32 = 5 }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Clamp = 1 }
+	public enum FilterMode { Trilinear = 2 }
 
 	public class Texture : Object
 	{
 		public TextureWrapMode wrapMode;
 		public FilterMode filterMode;
-		public int width, height;
 		public Texture() { Engine.assets.Add(this); }
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
-		// Takes the size from the PNG's IHDR chunk.
-		public bool LoadImage(byte[] data)
-		{
-			if (data == null || data.Length < 24) return false;
-			width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-			height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-			return true;
-		}
+		public bool LoadImage(byte[] data) => data != null && data.Length >= 24;
 		public void SetPixel(int x, int y, Color color) { }
 		public void Apply() { }
 	}
@@ -145,7 +136,6 @@ namespace UnityEngine
 				if (!own) { m = m is null ? new Mesh() : new Mesh { vertices = m.vertices, uv = m.uv, triangles = m.triangles }; own = true; }
 				return m;
 			}
-			set { m = value; own = true; }
 		}
 	}
 
@@ -173,7 +163,6 @@ namespace UnityEngine
 		public bool loop = true, isPlaying;
 		public float startSpeed = 5;
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 		public void Clear() { }
 	}
 
@@ -197,15 +186,14 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop, isPlaying;
+		public bool loop;
 		public void Play()
 		{
 			if (clip is null) return;
-			isPlaying = true;
 			Console.Out.WriteLine("[audio] " + clip.name);
 		}
 		public void PlayOneShot(AudioClip clip) { Console.Out.WriteLine("[audio] " + clip.name); }
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 	}
 
 	public static class Social
