@@ -4,18 +4,6 @@ using Xunit;
 
 /// <summary>The success screen, the pieces won there and the jigsaw they open.</summary>
 public class JigsawTests {
-  /// <summary>Finds every object of the round by its box, as taps would.</summary>
-  static void Win() {
-    PatchworkInstantiateScript p = Play.Get<PatchworkInstantiateScript>("GroupGame");
-    CollisionData.Patchwork work = ((CollisionData)Play.Field(p, "collisionData")).patchworks[(int)Play.Field(p, "currentPatchworkId")];
-    foreach(PatchworkInstantiateScript.ObjectToFind o in (PatchworkInstantiateScript.ObjectToFind[])Play.Field(p, "objectsToFind")) {
-      for(int i = 0; i < o.count; i++) {
-        Vector2Serializable[] box = work.objects[o.id + i].boundingbox;
-        p.TouchObjectDetect(new Vector3((box[0].x + box[1].x) / 2f, (box[0].y + box[1].y) / 2f, 0f));
-      }
-    }
-  }
-
   /// <summary>A fresh player with these pieces (and more patchworks unlocked) at the title.</summary>
   static SaveDataScript Player(int pieces, params string[] unlocked) {
     Play.Start();
@@ -29,17 +17,13 @@ public class JigsawTests {
     return save;
   }
 
-  static GroupPuzzleGameControllerScript Jigsaw {
-    get { return Play.Get<GroupPuzzleGameControllerScript>("GroupPuzzleGame"); }
-  }
-
   static PuzzleGamePieceScript Piece(int x, int y) {
     return Play.Get<PuzzleGamePieceScript>("Piece " + x + " " + y);
   }
 
   /// <summary>The screen pixel of a board cell, as the turning puzzle camera shows it now.</summary>
   static Vector3 Point(PosRot cell) {
-    GroupPuzzleGameControllerScript g = Jigsaw;
+    GroupPuzzleGameControllerScript g = Play.Jigsaw;
     int dim = (int)Play.Field(g, "dim");
     float s = g.screenSize / dim;
     return g.puzzleCamera.WorldToScreenPoint(g.board.TransformPoint(new Vector3(2 * s * cell.x - (dim - 1) * s, 2 * s * cell.y - (dim - 1) * s, 0f)));
@@ -52,7 +36,7 @@ public class JigsawTests {
 
   /// <summary>Where piece (x, y) belongs when the whole picture lies turned k quarters.</summary>
   static PosRot Target(int x, int y, int k) {
-    int d = (int)Play.Field(Jigsaw, "dim") - 1;
+    int d = (int)Play.Field(Play.Jigsaw, "dim") - 1;
     int[] cx = { x, y, d - x, d - y }, cy = { y, d - x, d - y, x };
     return new PosRot { x = cx[k], y = cy[k], rot = k };
   }
@@ -60,7 +44,7 @@ public class JigsawTests {
   /// <summary>Drags each piece onto its cell (swapping), then clicks it round to its turn.</summary>
   static string Solve() {
     string output = "";
-    int dim = (int)Play.Field(Jigsaw, "dim");
+    int dim = (int)Play.Field(Play.Jigsaw, "dim");
     for(int i = 0; i < dim * dim; i++) {
       PuzzleGamePieceScript piece = Piece(i % dim, i / dim);
       PosRot target = Target(i % dim, i / dim, 0);
@@ -78,7 +62,7 @@ public class JigsawTests {
   public void WonRoundShowsTheResultAndItsPieceFliesIntoTheCounter() {
     string prefs = Play.Start();
     Play.Do("wait 6", "press ButtonPlay", "wait 8");
-    Win();
+    Play.Find();
     string output = Play.Do("wait 6", "show");
     Assert.Contains("[audio] success", output);
     Assert.Contains("TextResult (512, 584) \"Well done!\"", output);
@@ -92,8 +76,8 @@ public class JigsawTests {
     Assert.True(Play.Get<FireworksParticleScript>("Fireworks").gameObject.active);
     Assert.Equal(2, Play.Save.playerData.tutorialCountdown);
     output += Play.Do("press ButtonNext", "wait 1", "show");
-    Assert.Contains("\"1/4\"", output.Substring(output.LastIndexOf("> show")));
-    Assert.DoesNotContain("BigPuzzle", output.Substring(output.LastIndexOf("> show")));
+    Assert.Contains("\"1/4\"", Play.Shown(output));
+    Assert.DoesNotContain("BigPuzzle", Play.Shown(output));
     output = Play.Do("wait 12", "show");
     Assert.Contains("[audio] puzzle", output);
     Assert.Contains("ButtonHint", output);
@@ -109,7 +93,7 @@ public class JigsawTests {
   public void FourthPieceOpensTheJigsawFromSuccessAndSolvingItUnlocksHarbour() {
     SaveDataScript save = Player(3);
     Play.Do("wait 6", "press ButtonPlay", "wait 8");
-    Win();
+    Play.Find();
     string output = Play.Do("wait 6", "show");
     Assert.Contains("ButtonJigsaw", output);
     Assert.Contains("BigPuzzle", output);
@@ -129,13 +113,13 @@ public class JigsawTests {
     Assert.Equal("final", save.nextPatchworkToUnlock.patchworkName);
     Assert.Equal(0, save.playerData.puzzlePieces);
     output += Play.Do("wait 4");
-    Assert.Equal(17.65f, Jigsaw.puzzleCamera.orthographicSize, 2);
-    Assert.True(Vector3.Distance(Camera.main.transform.rotation * Vector3.up, Jigsaw.puzzleCamera.transform.rotation * Vector3.up) < 0.01f);
+    Assert.Equal(17.65f, Play.Jigsaw.puzzleCamera.orthographicSize, 2);
+    Assert.True(Vector3.Distance(Camera.main.transform.rotation * Vector3.up, Play.Jigsaw.puzzleCamera.transform.rotation * Vector3.up) < 0.01f);
     output += Play.Do("press ButtonSolved", "wait 12", "show");
-    Assert.Equal("harbour", Play.Get<FlowControllerScript>("GroupGlobal").lastPlayedPatchwork);
+    Assert.Equal("harbour", Play.Flow.lastPlayedPatchwork);
     Assert.Contains("[audio] puzzle", output);
-    Assert.Contains("ButtonHint", output.Substring(output.LastIndexOf("> show")));
-    Assert.DoesNotContain("Piece", output.Substring(output.LastIndexOf("> show")));
+    Assert.Contains("ButtonHint", Play.Shown(output));
+    Assert.DoesNotContain("Piece", Play.Shown(output));
     Assert.DoesNotContain("Error", output);
   }
 
@@ -152,7 +136,7 @@ public class JigsawTests {
     Assert.DoesNotContain("Piece", output);
     Assert.Equal(9, save.playerData.puzzlePieces);
     output = Play.Do("press ButtonJigsaw", "wait 3") + Solve() + Play.Do("press ButtonSolved", "wait 3", "show");
-    string title = output.Substring(output.LastIndexOf("> show"));
+    string title = Play.Shown(output);
     Assert.Contains("\"Patchworks 4/4\"", title);
     Assert.Contains("ButtonPlay", title);
     Assert.DoesNotContain("ButtonJigsaw", title);
@@ -209,10 +193,10 @@ public class JigsawTests {
     Program.Frame();
     Input.SetMousePosition(Vector3.Lerp(p, q, 0.5f));
     Play.Do("wait 0.2");
-    GameObject highlight = Jigsaw.highlightPiece;
+    GameObject highlight = Play.Jigsaw.highlightPiece;
     Assert.True(highlight.active);
     Assert.True(Vector3.Distance(a.transform.position, highlight.transform.position) < 0.2f);
-    Assert.True(Vector3.Distance(a.transform.position, Jigsaw.board.TransformPoint(new Vector3(0f, 3f * from.y - 1.5f, 0f))) < 0.2f);
+    Assert.True(Vector3.Distance(a.transform.position, Play.Jigsaw.board.TransformPoint(new Vector3(0f, 3f * from.y - 1.5f, 0f))) < 0.2f);
     Input.SetMousePosition(q);
     Play.Do("wait 0.1");
     Input.SetMouseButton(0, false);
@@ -237,7 +221,7 @@ public class JigsawTests {
     save.playerData.tutorialCountdown = result == "Time's up!" ? 1 : 3;
     Play.Do("wait 6", "press ButtonPlay", "wait 8");
     if(result == "Well done!") {
-      Win();
+      Play.Find();
     }
     string output = Play.Do("wait 92", "show");
     Assert.Contains("\"" + result + "\"", output);

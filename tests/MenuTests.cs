@@ -9,40 +9,6 @@ using Xunit;
 
 /// <summary>Options, language, credits, achievements and players, from the title.</summary>
 public class MenuTests {
-  static PatchworkInstantiateScript Round {
-    get { return Play.Get<PatchworkInstantiateScript>("GroupGame"); }
-  }
-
-  static PatchworkInstantiateScript.ObjectToFind[] ToFind() {
-    return (PatchworkInstantiateScript.ObjectToFind[])Play.Field(Round, "objectsToFind");
-  }
-
-  /// <summary>Finds up to n unfound copies at their boxes, then runs a second; returns what was printed.</summary>
-  internal static string Find(int n) {
-    CollisionData data = (CollisionData)Play.Field(Round, "collisionData");
-    var objects = data.patchworks[(int)Play.Field(Round, "currentPatchworkId")].objects;
-    TextWriter console = Console.Out;
-    StringWriter output = new StringWriter();
-    Console.SetOut(output);
-    try {
-      foreach(var o in ToFind()) {
-        for(int j = 0; j < o.count && n > 0; j++) {
-          var box = objects[o.id + j].boundingbox;
-          n -= Round.TouchObjectDetect(new Vector3((box[0].x + box[1].x) / 2f, (box[0].y + box[1].y) / 2f, 0f)) ? 1 : 0;
-        }
-      }
-    }
-    finally {
-      Console.SetOut(console);
-    }
-    return output + Play.Do("wait 1");
-  }
-
-  /// <summary>What the last show printed.</summary>
-  static string Shown(string output) {
-    return output.Substring(output.LastIndexOf("> show"));
-  }
-
   static string TextOf(string output, string name) {
     return Regex.Match(output, name + @" \([^)]*\)[^""\n]*""([^""]*)""").Groups[1].Value;
   }
@@ -61,8 +27,8 @@ public class MenuTests {
     Assert.Contains("\"Sound effects: on\"", output);
     Assert.NotEqual(saved, File.ReadAllText(prefs));
     output += Play.Do("press ButtonOK", "wait 1", "show");
-    Assert.Contains("ButtonPlay (512, 434)", Shown(output));
-    Assert.DoesNotContain("ButtonSfx", Shown(output));
+    Assert.Contains("ButtonPlay (512, 434)", Play.Shown(output));
+    Assert.DoesNotContain("ButtonSfx", Play.Shown(output));
     Assert.DoesNotContain("Error", output);
   }
 
@@ -75,15 +41,15 @@ public class MenuTests {
     }
     output = Play.Do("key escape 0.1", "wait 1", "show");
     Assert.Contains("\"Patchworks 2/4\"", output);
-    Assert.DoesNotContain("ButtonFR", Shown(output));
+    Assert.DoesNotContain("ButtonFR", Play.Shown(output));
     output = Play.Do("press ButtonOptions", "wait 1", "press ButtonLanguage", "wait 1", "press ButtonJA", "wait 1", "show");
     Assert.Contains("TextProgress (512, 534) \"パッチワーク 2/4\"", output);
-    Assert.DoesNotContain("ButtonJA", Shown(output));
+    Assert.DoesNotContain("ButtonJA", Play.Shown(output));
     Assert.Equal("FontJapanese", FontCacheScript.currentFont.name);
     Assert.Equal("FontJapanese", Play.Save.progressText.font.name);
     output += Play.Do("press ButtonPlay", "wait 8", "show");
     string list = TextOf(output, "ObjectList");
-    Assert.Equal(ToFind().Length, list.Split("\\n").Length);
+    Assert.Equal(Play.ToFind.Length, list.Split("\\n").Length);
     Assert.DoesNotMatch("[A-Za-wyz]", list.Replace("\\n", ""));
     Play.Start(prefs);
     output += Play.Do("wait 6", "show");
@@ -98,7 +64,7 @@ public class MenuTests {
     string output = Play.Do("wait 6", "press ButtonOptions", "wait 1", "press ButtonCredits", "wait 0.3", "show");
     Assert.Contains("CreditsPanel", output);
     Assert.DoesNotContain("TextCredits", output);
-    Assert.DoesNotContain("ButtonOptions", Shown(output));
+    Assert.DoesNotContain("ButtonOptions", Play.Shown(output));
     output = Play.Do("wait 1.2", "show");
     // Each line is further below its place (80 pixels apart) than the one before it: it started later.
     int[] below = Enumerable.Range(0, 4).Select(i => 584 - 80 * i - int.Parse(Regex.Match(output, "TextCredits" + (i + 1) + @" \(512, (\d+)\)").Groups[1].Value)).ToArray();
@@ -108,8 +74,8 @@ public class MenuTests {
     Assert.Contains("ButtonOK (903, 40)", output);
     Assert.True(Play.Get<ParticleSystem>("CreditsParticle").isPlaying);
     output = Play.Do("press ButtonOK", "wait 3", "show");
-    Assert.DoesNotContain("Credits", Shown(output));
-    Assert.DoesNotContain("ButtonOK", Shown(output));
+    Assert.DoesNotContain("Credits", Play.Shown(output));
+    Assert.DoesNotContain("ButtonOK", Play.Shown(output));
     Assert.Contains("ButtonPlay", output);
     Assert.False(Play.Get<ParticleSystem>("CreditsParticle").gameObject.active);
     Assert.DoesNotContain("Error", output);
@@ -141,8 +107,8 @@ public class MenuTests {
     Assert.Contains("no leaderboard service", output);
     output = Play.Do("press ButtonOK", "wait 1", "show");
     Assert.Contains("ButtonPlay", output);
-    Assert.DoesNotContain("ButtonObjectsFound", Shown(output));
-    Assert.DoesNotContain("Leaderboard", Shown(output));
+    Assert.DoesNotContain("ButtonObjectsFound", Play.Shown(output));
+    Assert.DoesNotContain("Leaderboard", Play.Shown(output));
     Assert.DoesNotContain("Error", output);
   }
 
@@ -157,7 +123,7 @@ public class MenuTests {
     output = Play.Do("press ButtonPlayer2", "wait 2", "show");
     Assert.Contains("\"Patchworks 2/4\"", output);
     Assert.Contains("\"0/4\"", output);
-    Assert.DoesNotContain("ButtonPlayer1", Shown(output));
+    Assert.DoesNotContain("ButtonPlayer1", Play.Shown(output));
     output = Play.Do("press ButtonPlayer", "wait 1", "show");
     Assert.Contains("\"> Player 2\"", output);
     output = Play.Do("press ButtonPlayer1", "wait 2", "show");
@@ -176,8 +142,8 @@ public class MenuTests {
     Play.Save.AchievementProgress("ObjectsFound", 19, true);
     Play.Do("wait 6", "press ButtonPlay", "wait 8");
     Vector3 top = Play.Get<Camera>("GUI Camera").WorldToScreenPoint(Play.Get<tk2dTextMesh>("ObjectList").transform.position);
-    string output = Play.Do("click " + (top.x + 20f) + " " + (top.y - 10f)) + Find(1) + Find(100);
-    Assert.Equal(sfx, output.Contains("[audio] " + ToFind()[0].name + "\n"));
+    string output = Play.Do("click " + (top.x + 20f) + " " + (top.y - 10f)) + Play.Find(1) + Play.Do("wait 1") + Play.Find(100) + Play.Do("wait 1");
+    Assert.Equal(sfx, output.Contains("[audio] " + Play.ToFind[0].name + "\n"));
     Assert.Equal(sfx, output.Contains("[audio] found\n"));
     Assert.Equal(sfx, output.Contains("[audio] found-final\n"));
     Assert.Equal(sfx, output.Contains("[audio] achievement\n"));
@@ -192,15 +158,15 @@ public class MenuTests {
     var files = (Dictionary<string, Dictionary<string, string>>)typeof(Language).GetField("files", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     try {
       // Only six singles of each patchwork keep their names.
-      ObjectCounts[] counts = ((ObjectCountsData)Play.Field(Round, "objectCountsData")).objectCounts;
+      ObjectCounts[] counts = ((ObjectCountsData)Play.Field(Play.Round, "objectCountsData")).objectCounts;
       var kept = counts.SelectMany(c => c.singles.Take(6).Concat(c.multiples)).Select(o => o.name).ToList();
       foreach(ObjectCount single in counts.SelectMany(c => c.singles).Where(o => !kept.Contains(o.name))) {
         files["EN"].Remove(single.name);
       }
       string output = Play.Do("wait 6", "press ButtonPlay", "wait 8", "show");
-      Assert.All(ToFind(), o => Assert.Contains(o.name, kept));
+      Assert.All(Play.ToFind, o => Assert.Contains(o.name, kept));
       string[] lines = TextOf(output, "ObjectList").Split("\\n");
-      Assert.Equal(ToFind().Length, lines.Length);
+      Assert.Equal(Play.ToFind.Length, lines.Length);
       Assert.DoesNotContain("", lines);
       Assert.DoesNotContain("Error", output);
     }
@@ -215,11 +181,11 @@ public class MenuTests {
     Play.Do("wait 0.1");
     Play.Save.AchievementProgress("ObjectsFound", 18, true);
     Play.Do("wait 6", "press ButtonPlay", "wait 8");
-    string output = Find(1);
+    string output = Play.Find(1) + Play.Do("wait 1");
     Assert.DoesNotContain("AchievementPop", Play.Do("show"));
-    output += Find(1);
+    output += Play.Find(1) + Play.Do("wait 1");
     Play.Save.UnlockPatchwork("harbour");
-    output += Find(1) + Play.Do("show");
+    output += Play.Find(1) + Play.Do("wait 1", "show");
     Assert.Single(Regex.Matches(output, @"\[audio\] achievement"));
     Assert.Contains("AchievementPop (512, 684) [ach-objects]", output);
     Assert.True(Play.Get<ParticleSystem>("AchievementParticle").isPlaying);
@@ -231,7 +197,7 @@ public class MenuTests {
     Assert.DoesNotContain("[ach-objects]", output);
     output = Play.Do("wait 6.2", "show");
     Assert.DoesNotContain("AchievementPop", output);
-    Assert.DoesNotContain("[audio] achievement", Find(100) + Play.Do("wait 7"));
+    Assert.DoesNotContain("[audio] achievement", Play.Find(100) + Play.Do("wait 1", "wait 7"));
     Assert.DoesNotContain("Error", output);
   }
 

@@ -34,8 +34,8 @@ public class ResolutionTests {
       "press ButtonSfx", "press ButtonLanguage", "wait 1", "press ButtonPL", "wait 2");
     // As a solved jigsaw does.
     Play.Save.UnlockPatchwork("harbour");
-    output += Play.Do("press ButtonPlay", "wait 8") + MenuTests.Find(100);
-    int found = Play.Save.temporaryPlayerData.objectsFound;
+    output += Play.Do("press ButtonPlay", "wait 8") + Play.Find(100) + Play.Do("wait 1");
+    int found = Play.Temporary.objectsFound;
     output += Play.Do("wait 6", "press ButtonNext", "wait 3");
     Play.Start(prefs);
     output += Play.Do("wait 6", "show");

@@ -8,21 +8,9 @@ using Xunit;
 
 /// <summary>Issue 5: a hidden-object round, from the title to the success screen or back.</summary>
 public class RoundTests {
-  static PatchworkInstantiateScript Round => Play.Get<PatchworkInstantiateScript>("GroupGame");
-  static FlowControllerScript Flow => Play.Get<FlowControllerScript>("GroupGlobal");
-  static SaveDataScript.TemporaryPlayerData Now => Play.Save.temporaryPlayerData;
-  static PatchworkInstantiateScript.ObjectToFind[] ToFind => (PatchworkInstantiateScript.ObjectToFind[])Play.Field(Round, "objectsToFind");
-  static CollisionData.PatchworkObject[] Data => ((CollisionData)Play.Field(Round, "collisionData")).patchworks[(int)Play.Field(Round, "currentPatchworkId")].objects;
-
   static string StartRound() {
     Play.Start();
     return Play.Do("wait 6", "press ButtonPlay", "wait 8");
-  }
-
-  /// <summary>The middle of one copy's box on the patchwork.</summary>
-  static Vector3 Box(int id) {
-    Vector2Serializable[] b = Data[id].boundingbox;
-    return new Vector3((b[0].x + b[1].x) / 2, (b[0].y + b[1].y) / 2, 0f);
   }
 
   static string Pixel(Vector3 p) {
@@ -35,9 +23,9 @@ public class RoundTests {
   /// <summary>Taps every copy still to find, in list order, then shows the success screen.</summary>
   static string FindAll() {
     string output = "";
-    foreach(PatchworkInstantiateScript.ObjectToFind o in ToFind) {
+    foreach(PatchworkInstantiateScript.ObjectToFind o in Play.ToFind) {
       for(int j = 0; j < o.count; j++) {
-        output += o.foundmulti[j] ? "" : Tap(Box(o.id + j));
+        output += o.foundmulti[j] ? "" : Tap(Play.Box(o.id + j));
       }
     }
     return output + Play.Do("wait 5", "show");
@@ -45,7 +33,7 @@ public class RoundTests {
 
   static string List() {
     string list = "";
-    foreach(PatchworkInstantiateScript.ObjectToFind o in ToFind) {
+    foreach(PatchworkInstantiateScript.ObjectToFind o in Play.ToFind) {
       list += Language.Get(o.name) + (o.count > 1 ? " x " + o.count : "") + "\\n";
     }
     return "\"" + list.Substring(0, list.Length - 2) + "\"";
@@ -56,30 +44,30 @@ public class RoundTests {
     Play.Start();
     string sliding = Play.Do("wait 6", "press ButtonPlay", "wait 1.5", "show");
     string output = Play.Do("wait 6.5", "show");
-    Assert.Contains("object-" + Flow.lastPlayedPatchwork, sliding);
+    Assert.Contains("object-" + Play.Flow.lastPlayedPatchwork, sliding);
     Assert.DoesNotContain("object-", output);
-    foreach(GameObject tile in Round.patchworkMeshX4Objects) {
+    foreach(GameObject tile in Play.Round.patchworkMeshX4Objects) {
       Assert.Contains(tile.name, output);
       Assert.Equal("patchwork", tile.renderer.material.mainTexture.name);
     }
     Assert.Contains(List(), output);
     Assert.DoesNotContain("Timer", output);
-    string played = Flow.lastPlayedPatchwork;
+    string played = Play.Flow.lastPlayedPatchwork;
     for(int round = 2; round <= 3; round++) {
-      Assert.Equal(GameMode.Regular, Now.gameMode);
+      Assert.Equal(GameMode.Regular, Play.Temporary.gameMode);
       FindAll();
       output = Play.Do("press ButtonNext", "wait 10", "show");
-      Assert.NotEqual(played, Flow.lastPlayedPatchwork);
-      played = Flow.lastPlayedPatchwork;
+      Assert.NotEqual(played, Play.Flow.lastPlayedPatchwork);
+      played = Play.Flow.lastPlayedPatchwork;
     }
-    Assert.Equal(GameMode.Speed, Now.gameMode);
+    Assert.Equal(GameMode.Speed, Play.Temporary.gameMode);
     Assert.Contains(List().Split("\\n")[0] + "\"", output);
     Assert.Contains("\"1:30\"", output);
     Assert.Contains("\"1:29\"", Play.Do("wait 1", "show"));
     Assert.Contains("\"0:10\"", Play.Do("wait 79", "show"));
-    Assert.Equal(Color.red, Round.timerTextMesh.color);
+    Assert.Equal(Color.red, Play.Round.timerTextMesh.color);
     Assert.Contains("\"0:09\"", Play.Do("wait 1", "show"));
-    Assert.Equal(Color.white, Round.timerTextMesh.color);
+    Assert.Equal(Color.white, Play.Round.timerTextMesh.color);
     output = Play.Do("wait 11", "show");
     Assert.Contains("[audio] success", output);
     Assert.Contains("\"Time's up!\"", output);
@@ -89,12 +77,12 @@ public class RoundTests {
   [Fact]
   public void TappingAnObjectFindsItAndTheLastOneOpensTheSuccessScreen() {
     StartRound();
-    Vector3 box = Box(ToFind[0].id);
+    Vector3 box = Play.Box(Play.ToFind[0].id);
     string output = Tap(box) + Play.Do("show");
     Assert.Contains("[audio] found", output);
-    Assert.DoesNotContain(Language.Get(ToFind[0].name), output);
-    Assert.Equal(box + Vector3.back, Round.foundObjectParticle.transform.position);
-    Assert.True(Round.foundObjectParticle.isPlaying);
+    Assert.DoesNotContain(Language.Get(Play.ToFind[0].name), output);
+    Assert.Equal(box + Vector3.back, Play.Round.foundObjectParticle.transform.position);
+    Assert.True(Play.Round.foundObjectParticle.isPlaying);
     Assert.Single(GameObject.FindGameObjectsWithTag("FoundParticle"));
     Assert.Equal(1, Play.Save.playerData.achievementProgress["ObjectsFound"]);
     output = FindAll();
@@ -102,7 +90,7 @@ public class RoundTests {
     Assert.Contains("\"Well done!\"", output);
     Assert.Contains("\"Mistakes 0\"", output);
     Assert.Contains("ButtonNext", output);
-    Assert.Equal(6, Now.objectsFound);
+    Assert.Equal(6, Play.Temporary.objectsFound);
     Assert.DoesNotContain("Error", output);
   }
 
@@ -112,7 +100,7 @@ public class RoundTests {
     string output = Play.Do("tap 0 0", "show");
     Assert.Contains("MistakeMark (512, 384) [mistake]", output);
     Assert.DoesNotContain("[audio]", output);
-    Assert.Equal(1, Now.mistakesMade);
+    Assert.Equal(1, Play.Temporary.mistakesMade);
     Assert.DoesNotContain("MistakeMark", Play.Do("wait 1", "show"));
   }
 
@@ -120,11 +108,11 @@ public class RoundTests {
   public void HintMarksTheNextUnfoundObjectUntilItIsFound() {
     StartRound();
     string output = Play.Do("press ButtonHint", "press ButtonHint", "show");
-    Assert.Contains("HintMark " + Pixel(Box(ToFind[0].id)), output);
-    Assert.Equal(1, Now.hintsUsed);
-    Assert.DoesNotContain("HintMark", Tap(Box(ToFind[0].id)) + Play.Do("show"));
-    Assert.Contains("HintMark " + Pixel(Box(ToFind[1].id)), Play.Do("press ButtonHint", "show"));
-    Assert.Equal(2, Now.hintsUsed);
+    Assert.Contains("HintMark " + Pixel(Play.Box(Play.ToFind[0].id)), output);
+    Assert.Equal(1, Play.Temporary.hintsUsed);
+    Assert.DoesNotContain("HintMark", Tap(Play.Box(Play.ToFind[0].id)) + Play.Do("show"));
+    Assert.Contains("HintMark " + Pixel(Play.Box(Play.ToFind[1].id)), Play.Do("press ButtonHint", "show"));
+    Assert.Equal(2, Play.Temporary.hintsUsed);
   }
 
   /// <summary>In English a list line speaks and is no mistake; else the tap falls on the picture.</summary>
@@ -137,12 +125,12 @@ public class RoundTests {
     Language.SwitchLanguage(language);
     Play.Do("wait 6", "press ButtonPlay", "wait 8");
     // The middle of the last line.
-    tk2dTextMesh list = Round.objectGUIListTextMesh;
-    int last = ToFind.Length - 1;
+    tk2dTextMesh list = Play.Round.objectGUIListTextMesh;
+    int last = Play.ToFind.Length - 1;
     Vector3 line = Program.CameraOf(list.gameObject).WorldToScreenPoint(list.transform.position + new Vector3(0.2f, -(last + 0.5f) * list.GetComponent<ObjectListScript>().lineHeight, 0f));
     string output = Play.Do("click " + Math.Round(line.x) + " " + Math.Round(line.y));
-    Assert.Equal(language == "EN", output.Contains("[audio] " + ToFind[last].name));
-    Assert.Equal(mistakes, Now.mistakesMade);
+    Assert.Equal(language == "EN", output.Contains("[audio] " + Play.ToFind[last].name));
+    Assert.Equal(mistakes, Play.Temporary.mistakesMade);
   }
 
   [Fact]
@@ -169,7 +157,7 @@ public class RoundTests {
     Play.Do("press ButtonZoom", "wait 1.5");
     Assert.Equal(3.68f, camera.orthographicSize, 3);
     Assert.Equal(Vector3.zero, camera.transform.position);
-    Assert.Equal(0, Now.mistakesMade);
+    Assert.Equal(0, Play.Temporary.mistakesMade);
   }
 
   [Fact]
@@ -177,14 +165,14 @@ public class RoundTests {
     StartRound();
     Assert.Equal(0f, Camera.main.transform.eulerAngles.z);
     string covered = Play.Do("press ButtonBack", "wait 0.5", "show");
-    Assert.Contains("object-" + Flow.lastPlayedPatchwork, covered);
+    Assert.Contains("object-" + Play.Flow.lastPlayedPatchwork, covered);
     Assert.Contains("Patchwork0", covered);
     string output = Play.Do("wait 6", "show");
     Assert.Contains("[audio] theme", output);
     Assert.Contains("ButtonPlay", output);
     Assert.DoesNotContain("Patchwork0", output);
     Assert.DoesNotContain("ObjectList", output);
-    foreach(GameObject tile in Round.patchworkMeshX4Objects) {
+    foreach(GameObject tile in Play.Round.patchworkMeshX4Objects) {
       Assert.False(tile.active);
       Assert.Null(tile.renderer.material.mainTexture);
     }
@@ -207,22 +195,22 @@ public class RoundTests {
     string seen = "";
     for(int seed = 0; seed < 40; seed++) {
       UnityEngine.Random.seed = seed;
-      Round.NewPatchwork("kitchen");
+      Play.Round.NewPatchwork("kitchen");
       int total = 0, multiples = 0;
       HashSet<string> names = new HashSet<string>();
-      foreach(PatchworkInstantiateScript.ObjectToFind o in ToFind) {
+      foreach(PatchworkInstantiateScript.ObjectToFind o in Play.ToFind) {
         Assert.True(names.Add(o.name));
         total += o.count;
         multiples += o.count > 1 ? 1 : 0;
       }
-      if(Now.gameMode == GameMode.Regular) {
-        Assert.True(multiples == 0 ? total == 6 : ToFind.Length == 1);
+      if(Play.Temporary.gameMode == GameMode.Regular) {
+        Assert.True(multiples == 0 ? total == 6 : Play.ToFind.Length == 1);
       }
       else {
-        Assert.InRange(total - ToFind[ToFind.Length - 1].count, 0, 19);
+        Assert.InRange(total - Play.ToFind[Play.ToFind.Length - 1].count, 0, 19);
         Assert.True(total >= 20);
       }
-      seen += Now.gameMode == GameMode.Regular ? "R" : "S";
+      seen += Play.Temporary.gameMode == GameMode.Regular ? "R" : "S";
     }
     Assert.Equal(modes, (seen.Contains("R") ? "R" : "") + (seen.Contains("S") ? "S" : ""));
   }
@@ -234,9 +222,9 @@ public class RoundTests {
     MethodInfo pick = typeof(FlowControllerScript).GetMethod("NewRandomPatchwork", BindingFlags.Instance | BindingFlags.NonPublic);
     HashSet<string> seen = new HashSet<string>();
     for(int i = 0; i < 30; i++) {
-      Flow.lastPlayedPatchwork = "garden";
-      ((IEnumerator)pick.Invoke(Flow, new object[] { false })).MoveNext();
-      seen.Add(Flow.lastPlayedPatchwork);
+      Play.Flow.lastPlayedPatchwork = "garden";
+      ((IEnumerator)pick.Invoke(Play.Flow, new object[] { false })).MoveNext();
+      seen.Add(Play.Flow.lastPlayedPatchwork);
     }
     Assert.Equal(new HashSet<string> { "kitchen", "harbour" }, seen);
   }
@@ -247,24 +235,24 @@ public class RoundTests {
   [InlineData(GameMode.Speed)]
   public void ATapFindsEachCopyOnceAndSpeedLooksAtTheFirstObjectOnly(GameMode mode) {
     StartRound();
-    int multiple = Array.FindIndex(Data, o => o.count > 1), single = Array.FindIndex(Data, o => o.count == 1);
-    PatchworkInstantiateScript.ObjectToFind[] find = Array.ConvertAll(new[] { multiple, single }, id => new PatchworkInstantiateScript.ObjectToFind { id = id, name = Data[id].name, count = Data[id].count, foundmulti = new bool[Data[id].count] });
+    int multiple = Array.FindIndex(Play.Objects, o => o.count > 1), single = Array.FindIndex(Play.Objects, o => o.count == 1);
+    PatchworkInstantiateScript.ObjectToFind[] find = Array.ConvertAll(new[] { multiple, single }, id => new PatchworkInstantiateScript.ObjectToFind { id = id, name = Play.Objects[id].name, count = Play.Objects[id].count, foundmulti = new bool[Play.Objects[id].count] });
     foreach(object[] f in new[] { new object[] { "objectsToFind", find }, new object[] { "findObjectsCount", 2 } }) {
-      typeof(PatchworkInstantiateScript).GetField((string)f[0], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Round, f[1]);
+      typeof(PatchworkInstantiateScript).GetField((string)f[0], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Play.Round, f[1]);
     }
-    Now.gameMode = mode;
+    Play.Temporary.gameMode = mode;
     string first = Language.Get(find[0].name) + " x ";
-    Round.UpdateGUIList();
-    Assert.Equal(first + find[0].count + "\n" + (mode == GameMode.Regular ? Language.Get(find[1].name) + "\n" : ""), Round.objectGUIListTextMesh.text);
-    Assert.Equal(mode == GameMode.Regular, Round.TouchObjectDetect(Box(single)));
-    Assert.True(Round.TouchObjectDetect(Box(multiple)));
-    Assert.False(Round.TouchObjectDetect(Box(multiple)));
-    Assert.Equal(first + (find[0].count - 1) + "\n", Round.objectGUIListTextMesh.text);
-    Round.SendMessage("Hint");
-    Assert.Equal(Box(multiple + 1) + Vector3.back, Round.hintObject.transform.position);
+    Play.Round.UpdateGUIList();
+    Assert.Equal(first + find[0].count + "\n" + (mode == GameMode.Regular ? Language.Get(find[1].name) + "\n" : ""), Play.Round.objectGUIListTextMesh.text);
+    Assert.Equal(mode == GameMode.Regular, Play.Round.TouchObjectDetect(Play.Box(single)));
+    Assert.True(Play.Round.TouchObjectDetect(Play.Box(multiple)));
+    Assert.False(Play.Round.TouchObjectDetect(Play.Box(multiple)));
+    Assert.Equal(first + (find[0].count - 1) + "\n", Play.Round.objectGUIListTextMesh.text);
+    Play.Round.SendMessage("Hint");
+    Assert.Equal(Play.Box(multiple + 1) + Vector3.back, Play.Round.hintObject.transform.position);
     for(int j = 1; j < find[0].count; j++) {
-      Assert.True(Round.TouchObjectDetect(Box(multiple + j)));
+      Assert.True(Play.Round.TouchObjectDetect(Play.Box(multiple + j)));
     }
-    Assert.Equal(mode == GameMode.Speed, Round.TouchObjectDetect(Box(single)));
+    Assert.Equal(mode == GameMode.Speed, Play.Round.TouchObjectDetect(Play.Box(single)));
   }
 }

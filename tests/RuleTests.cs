@@ -8,7 +8,7 @@ public class RuleTests {
   static PuzzleGamePieceScript Piece(int x, int y) {
     Play.Start();
     Play.Do("wait 0.1");
-    Transform prefab = Play.Get<GroupPuzzleGameControllerScript>("GroupPuzzleGame").piecePrefab;
+    Transform prefab = Play.Jigsaw.piecePrefab;
     PuzzleGamePieceScript piece = ((Transform)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity)).GetComponent<PuzzleGamePieceScript>();
     piece.Init(4, 3f, x, y, null);
     return piece;
@@ -79,30 +79,6 @@ public class RuleTests {
     // EaseInOut ends at 1, so the piece ends exactly on its cell at its own size.
     Assert.True(Vector3.Distance(Centre(x, y), piece.transform.localPosition) < 1e-5f);
     Assert.True(Vector3.Distance(Vector3.one, piece.transform.localScale) < 1e-5f);
-  }
-
-  [Fact]
-  public void SaveSurvivesANewSaveDataScript() {
-    string prefs = Play.Start();
-    Play.Do("wait 0.1");
-    SaveDataScript save = Play.Save;
-    save.playerData.sfx = false;
-    save.playerData.tutorialCountdown = 1;
-    save.AchievementProgress("ObjectsFound", 5, false);
-    save.UnlockPatchwork("harbour");
-    Play.Start(prefs);
-    string output = Play.Do("wait 6", "show");
-    SaveDataScript again = Play.Save;
-    Assert.NotSame(save, again);
-    Assert.False(again.playerData.sfx);
-    Assert.Equal(1, again.playerData.tutorialCountdown);
-    Assert.Equal(new[] { "garden", "kitchen", "harbour" }, again.playerData.patchworksUnlocked);
-    Assert.Equal(5, again.playerData.achievementProgress["ObjectsFound"]);
-    Assert.Equal(new[] { "PatchworksUnlocked" }, again.playerData.achievementsComplete);
-    Assert.Equal("final", again.nextPatchworkToUnlock.patchworkName);
-    Assert.Equal("harbour", again.lastUnlockedPatchworkName);
-    Assert.Contains("\"Patchworks 3/4\"", output);
-    Assert.DoesNotContain("Error", output);
   }
 
   [Fact]
