@@ -166,10 +166,14 @@ public static class Program {
   }
 
   /// <summary>
-  /// One line for each active object a player sees on screen (text, button, sprite or mesh):
-  /// name, pixel, angle when turned, sprite name, text.
+  /// The main camera's turn while the title spins, then one line for each active object a player
+  /// sees on screen (text, button, sprite or mesh): name, pixel, angle when turned, sprite name, text.
   /// </summary>
   public static void Show() {
+    int turn = (int)Math.Round(Camera.main.transform.eulerAngles.z) % 360;
+    if(turn != 0) {
+      Console.WriteLine("Main Camera turned " + turn);
+    }
     foreach(GameObject o in Engine.objects) {
       if(!o.active) {
         continue;

@@ -32,9 +32,9 @@ public class RotateTitleScript : MonoBehaviour {
 	{
 		if(rotate)
 		{
-			Vector3 mousePosition = Vector3.zero;
-			bool isPressed = false;
-			bool startHold = false;
+			Vector3 mousePosition = Input.mousePosition;
+			bool isPressed = Input.GetMouseButton(0);
+			bool startHold = Input.GetMouseButtonDown(0);
 			
 			if(buttonCaptureCount == 0 && isPressed)
 			{
