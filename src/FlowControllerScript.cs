@@ -81,6 +81,8 @@ public class FlowControllerScript : MonoBehaviour {
   /// </summary>
   IEnumerator NewRandomPatchwork(bool zoomOutIn) {
     string newPatchworkName;
+    // The patchwork just played is skipped only while another non-final one is unlocked.
+    int choices = saveDataScript.playerData.patchworksUnlocked.Count - (saveDataScript.playerData.patchworksUnlocked.Contains("final") ? 1 : 0);
 
     do {
       // Range's int upper bound is exclusive, so Count + 1 can return Count itself; that value is
@@ -91,7 +93,7 @@ public class FlowControllerScript : MonoBehaviour {
         patchworkNumber--;
       }
       newPatchworkName = saveDataScript.playerData.patchworksUnlocked[patchworkNumber] as string;
-    } while(newPatchworkName == lastPlayedPatchwork || newPatchworkName == "final");
+    } while((newPatchworkName == lastPlayedPatchwork && choices > 1) || newPatchworkName == "final");
 
     lastPlayedPatchwork = newPatchworkName;
     groupGameControllerScript.NewPatchwork(newPatchworkName);

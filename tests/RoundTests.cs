@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -216,7 +217,7 @@ public class RoundTests {
   }
 
   [Fact]
-  public void ARandomPatchworkIsNeverFinalNorTheOneJustPlayed() {
+  public void ARandomPatchworkIsNeverFinalNorTheOneJustPlayedUnlessItIsTheOnlyOne() {
     StartRound();
     Play.Save.playerData.patchworksUnlocked = new List<string> { "garden", "kitchen", "harbour", "final" };
     MethodInfo pick = typeof(FlowControllerScript).GetMethod("NewRandomPatchwork", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -227,6 +228,10 @@ public class RoundTests {
       seen.Add(Play.Flow.lastPlayedPatchwork);
     }
     Assert.Equal(new HashSet<string> { "kitchen", "harbour" }, seen);
+    Play.Save.playerData.patchworksUnlocked = new List<string> { "garden", "final" };
+    Play.Flow.lastPlayedPatchwork = "garden";
+    Assert.True(Task.Run(() => ((IEnumerator)pick.Invoke(Play.Flow, new object[] { false })).MoveNext()).Wait(5000));
+    Assert.Equal("garden", Play.Flow.lastPlayedPatchwork);
   }
 
   /// <summary>A multiple, then a single: each copy counts once, the list and hint follow, Speed sees the first only.</summary>
