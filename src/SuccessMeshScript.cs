@@ -7,7 +7,7 @@ public class SuccessMeshScript : MonoBehaviour {
 	public float width;
 
 	void Awake() {
-		MeshFilter meshFilter = base.gameObject.GetComponent<MeshFilter>();
+		MeshFilter meshFilter = gameObject.GetComponent<MeshFilter>();
 		
 		ArrayList vertices = new ArrayList();
 		ArrayList uvs = new ArrayList();

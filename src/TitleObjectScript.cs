@@ -19,7 +19,7 @@ public class TitleObjectScript : MonoBehaviour {
 			texture.LoadImage(textAsset.bytes);
 			texture.name = "titleobject";
 			
-			MeshRenderer meshRenderer = base.gameObject.GetComponent<MeshRenderer>();
+			MeshRenderer meshRenderer = gameObject.GetComponent<MeshRenderer>();
 			meshRenderer.material.mainTexture = texture;
 		    meshRenderer.material.mainTexture.wrapMode = TextureWrapMode.Clamp;
 		    meshRenderer.material.mainTexture.filterMode = FilterMode.Trilinear;
