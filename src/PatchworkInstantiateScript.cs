@@ -98,8 +98,8 @@ public class PatchworkInstantiateScript : MonoBehaviour {
 		
 		// Load Patchwork Collision Data
 		try {
-			TextAsset musicAsset = (TextAsset)Resources.Load("PatchworkCollision", typeof(TextAsset));
-			Stream stream = new MemoryStream(musicAsset.bytes);
+			TextAsset collisionAsset = (TextAsset)Resources.Load("PatchworkCollision", typeof(TextAsset));
+			Stream stream = new MemoryStream(collisionAsset.bytes);
 			BinaryFormatter bformatter = new BinaryFormatter();
 			collisionData = bformatter.Deserialize(stream) as CollisionData;
 		} catch (System.Runtime.Serialization.SerializationException e) {
@@ -109,8 +109,8 @@ public class PatchworkInstantiateScript : MonoBehaviour {
 		
 		// Load Patchwork Object Count Data
 		try {
-			TextAsset musicAsset = (TextAsset)Resources.Load("PatchworkObjectCounts", typeof(TextAsset));
-			Stream stream = new MemoryStream(musicAsset.bytes);
+			TextAsset objectCountsAsset = (TextAsset)Resources.Load("PatchworkObjectCounts", typeof(TextAsset));
+			Stream stream = new MemoryStream(objectCountsAsset.bytes);
 			BinaryFormatter bformatter = new BinaryFormatter();
 			objectCountsData = bformatter.Deserialize(stream) as ObjectCountsData;
 		} catch (System.Runtime.Serialization.SerializationException e) {
