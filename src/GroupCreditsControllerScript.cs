@@ -33,9 +33,9 @@ public class GroupCreditsControllerScript : MonoBehaviour {
       creditsTextItem[i].gameObject.active = true;
       StartCoroutine(creditsTextItem[i].GetComponent<SlideSuccessItemScript>().SlideOn(0.3f * i));
     }
-    int iterator = creditsTextItem.Length - 1;
-    creditsTextItem[iterator].gameObject.active = true;
-    yield return StartCoroutine(creditsTextItem[iterator].GetComponent<SlideSuccessItemScript>().SlideOn(0.3f * iterator));
+    int lastIndex = creditsTextItem.Length - 1;
+    creditsTextItem[lastIndex].gameObject.active = true;
+    yield return StartCoroutine(creditsTextItem[lastIndex].GetComponent<SlideSuccessItemScript>().SlideOn(0.3f * lastIndex));
     
     puzzleCompletionParticle.SetActiveRecursively(true);
     ParticleSystem ps = puzzleCompletionParticle.GetComponent<ParticleSystem>();
@@ -60,8 +60,8 @@ public class GroupCreditsControllerScript : MonoBehaviour {
     for(int i = 0; i < creditsTextItem.Length - 1; i++) {
       StartCoroutine(creditsTextItem[i].GetComponent<SlideSuccessItemScript>().SlideOff());
     }
-    int iterator = creditsTextItem.Length - 1;
-    yield return StartCoroutine(creditsTextItem[iterator].GetComponent<SlideSuccessItemScript>().SlideOff());
+    int lastIndex = creditsTextItem.Length - 1;
+    yield return StartCoroutine(creditsTextItem[lastIndex].GetComponent<SlideSuccessItemScript>().SlideOff());
     
     //zoom out background
     Vector3 zoomIn = Vector3.one;

@@ -58,8 +58,8 @@ public class ScreenAnchorScript : MonoBehaviour
 		
 		// anchor / 3 is the row (0 upper, 1 middle, 2 lower) and anchor % 3 the column. Lower rows
 		// and left columns keep 0, the bottom or left edge.
-		int baseAnchor = (int)anchor / 3;
-		switch(baseAnchor)
+		int yAnchor = (int)anchor / 3;
+		switch(yAnchor)
 		{
 		case 0:
 			// Minus 1 targets the last pixel row rather than one past the edge.
