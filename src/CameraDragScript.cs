@@ -84,7 +84,7 @@ public class CameraDragScript : MonoBehaviour
 
 		if (fingerCount > 0)
 		{
-			currentTouchPosition /= (float)fingerCount;
+			currentTouchPosition /= fingerCount;
 		}
 
 		if (buttonCaptureCount == 0 && zoomTimer == 1f)
