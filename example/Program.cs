@@ -1,5 +1,5 @@
 // The example host: Unity's part. Builds the scene, runs frames of 1/60 s and feeds mouse and keys
-// from typed commands, one a line (see DESIGN.md). Pixels count from the lower-left corner.
+// from typed commands, one a line (see README.md). Pixels count from the lower-left corner.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

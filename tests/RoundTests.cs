@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: a hidden-object round, from the title to the success screen or back.</summary>
+/// <summary>A hidden-object round, from the title to the success screen or back.</summary>
 public class RoundTests {
   static string StartRound() {
     Play.Start();
